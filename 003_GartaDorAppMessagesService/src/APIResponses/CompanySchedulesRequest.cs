@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using GartaDor.AppMessages.Service.APIObjects;
+
+namespace GartaDor.AppMessages.Service.APIResponses
+{
+    /// <summary>
+    /// Envelope holding a list of company schedules. The list starts empty.
+    /// </summary>
+    public class CompanySchedulesRequest : APIResponseBase<List<CompanySchedule>>
+    {
+
+    }
+}
