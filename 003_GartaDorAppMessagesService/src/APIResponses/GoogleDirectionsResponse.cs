@@ -1,9 +1,9 @@
-using GartaDor.AppMessages.Services.APIObjects;
+using GartaDor.AppMessages.Service.APIObjects;
 
 namespace GartaDor.AppMessages.Service.APIResponses
 {
     /// <summary>
-    /// The payload type comes from the Services namespace, not Service.
+    /// Envelope for a directions payload.
     /// </summary>
     public class GoogleDirectionsResponse : APIResponseBase<GoogleDirectionClass>
     {

@@ -1,0 +1,8 @@
+namespace GartaDor.AppMessages.Service.APIObjects
+{
+    public class QuestionnaireQuestion
+    {
+        public int Id { get; set; }
+        public string Question { get; set; }
+    }
+}
