@@ -37,6 +37,7 @@ namespace GartaDor.AppMessages
                         currentUser.AccessToken = retorno.access_token;
                 }
             }
+            GartaDorAppMessagesApplication.RaiseCurrentUsersLoaded();
         }
 
         public App(string clinicId, string messageId, string messageType, string scheduleId)

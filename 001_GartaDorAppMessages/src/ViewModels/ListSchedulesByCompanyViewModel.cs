@@ -10,7 +10,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using Acr.UserDialogs;
 using GartaDor.AppMessages.Views;
-using ZXing.Mobile;
 using Newtonsoft.Json;
 using GartaDor.AppMessages.Service.APIResponses;
 using System.Net;

@@ -10,7 +10,6 @@ using System.Net;
 using System.Net.Http;
 using System.Windows.Input;
 using Xamarin.Forms;
-using ZXing.Mobile;
 
 namespace GartaDor.AppMessages.ViewModels
 {

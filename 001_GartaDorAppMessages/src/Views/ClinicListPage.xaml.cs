@@ -3,7 +3,6 @@ using GartaDor.AppMessages.Infra;
 using GartaDor.AppMessages.ViewModels;
 using System;
 using Xamarin.Forms;
-using ZXing.Mobile;
 
 namespace GartaDor.AppMessages.Views
 {

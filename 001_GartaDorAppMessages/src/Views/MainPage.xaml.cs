@@ -1,8 +1,7 @@
 using GartaDor.AppMessages.Controls;
-using GartaDor.AppMessages.Helpers;
 using GartaDor.AppMessages.Infra;
 using GartaDor.AppMessages.Service;
-using GartaDor.AppMessages.Service.APIRequests;
+using GartaDor.AppMessages.Service.APIRequest;
 using GartaDor.AppMessages.Service.APIResponses;
 using GartaDor.AppMessages.ViewModels;
 using GartaDor.AppMessages.Views;
@@ -10,8 +9,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using ZXing;
-using ZXing.Mobile;
 
 namespace GartaDor.AppMessages.Views
 {
@@ -67,8 +64,13 @@ namespace GartaDor.AppMessages.Views
                 // A non-numeric type leaves 0 and takes the message path.
                 Int32.TryParse(_messageType, out messageTypeVal);
 
-                // Type 5 opens procedure preparation. Every other type is a message or a form.
-                if (messageTypeVal != 5)
+                // A schedule id ("0" when absent) opens the schedule status. Otherwise type 5
+                // opens procedure preparation, and every other type is a message or a form.
+                if (!string.IsNullOrEmpty(_scheduleId) && _scheduleId != "0")
+                {
+                    await LoadScheduleListAsync(_clinicId, _messageId, _scheduleId);
+                }
+                else if (messageTypeVal != 5)
                 {
                     await LoadMessageAsync(_clinicId, _messageId);
                 }
