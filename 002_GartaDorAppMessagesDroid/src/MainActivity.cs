@@ -22,6 +22,7 @@ namespace GartaDor.AppMessages.Droid
     /// </summary>
     [Activity(
         Label = "CS MOB", 
+        MainLauncher = true,
         Icon = "@drawable/transparent_icon",
         ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize, 
         Theme = "@style/AppTheme.Bar")]

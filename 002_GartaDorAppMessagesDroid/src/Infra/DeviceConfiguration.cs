@@ -1,5 +1,7 @@
 using GartaDor.AppMessages.Infra;
 
+[assembly: Xamarin.Forms.Dependency(typeof(GartaDor.AppMessages.Droid.Infra.UserPreferences))]
+
 namespace GartaDor.AppMessages.Droid.Infra
 {
     public class DeviceConfiguration : IDeviceConfiguration

@@ -1,9 +1,7 @@
 using Android.App;
 using Android.Content;
 using Android.Graphics;
-using AndroidHUD;
 using GartaDor.AppMessages.Infra;
-using GartaDor.AppMessages.Resources.StringsResource;
 using GartaDor.AppMessages.Service;
 using GartaDor.AppMessages.Service.APIObjects;
 using Firebase.Iid;
@@ -14,6 +12,8 @@ namespace GartaDor.AppMessages.Droid.Services
     /// <summary>
     /// Pushes a refreshed token to the backend for every user in CurrentUsers.
     /// </summary>
+    [Service]
+    [IntentFilter(new[] { "com.google.firebase.INSTANCE_ID_EVENT" })]
     public class FCMInstanceIDListenerService : FirebaseInstanceIdService
     {
         public override async void OnTokenRefresh()
