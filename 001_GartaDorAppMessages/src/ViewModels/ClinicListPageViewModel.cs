@@ -47,6 +47,8 @@ namespace GartaDor.AppMessages.ViewModels
         {
             _navigation = navigation;
             Clinics = new ObservableCollection<ClinicViewModel>();
+            // The first load runs before the saved accounts have logged in again.
+            GartaDorAppMessagesApplication.CurrentUsersLoaded += (sender, e) => LoadDataAsync();
         }
 
         public async Task LoadDataAsync()
