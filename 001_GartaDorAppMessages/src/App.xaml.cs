@@ -49,10 +49,6 @@ namespace GartaDor.AppMessages
             if (!string.IsNullOrEmpty(currentUsers))
                 GartaDorAppMessagesApplication.CurrentUsers = JsonConvert.DeserializeObject<List<CurrentUser>>(currentUsers);
 
-            // Not awaited, so the main page is built while logins still run and AccessToken may be
-            // stale.
-            RemakeLoginAsync();
-
             var navigationPage = new NavigationPage()
             {
                 BarBackgroundColor = Color.FromHex("#004783"),
@@ -65,6 +61,10 @@ namespace GartaDor.AppMessages
             navigationPage.PushAsync(mainPage);
 
             MainPage = navigationPage;
+
+            // Not awaited, so the main page shows while logins still run and AccessToken may be
+            // stale. It starts after MainPage, which listens for CurrentUsersLoaded.
+            RemakeLoginAsync();
 
             MessagingCenter.Subscribe<string>(this, "FilterClinics", (param) =>
             {

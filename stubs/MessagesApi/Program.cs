@@ -33,6 +33,14 @@ public static class MessagesApiServer
 		finally { gate.Release(); }
 	}
 
+	/// <summary>For tests: the FCM tokens stored for the account with that e-mail.</summary>
+	public static List<string> FcmTokensOf(string email)
+	{
+		gate.Wait();
+		try { return data.Accounts.First(a => a.Email == email).FcmTokens.ToList(); }
+		finally { gate.Release(); }
+	}
+
 	static WebApplication Build(string file, string[] args, bool quiet)
 	{
 		dataFile = Path.GetFullPath(file);
@@ -40,6 +48,9 @@ public static class MessagesApiServer
 		var builder = WebApplication.CreateBuilder(args);
 		if (quiet) builder.Logging.ClearProviders();
 		var app = builder.Build();
+		// Each answer takes a moment, as over a phone's network: no request completes within the call that sends it
+		// (the app starts loads in constructors and listens for their end afterwards).
+		app.Use(async (ctx, next) => { await Task.Delay(5); await next(); });
 		// One request at a time: the data is plain lists.
 		app.Use(async (ctx, next) => { await gate.WaitAsync(); try { await next(); } finally { gate.Release(); } });
 		app.MapPost("token", Login);
