@@ -1,5 +1,6 @@
 // Stands in for part of Xamarin.Forms.Platform.Android: Forms.Init, FormsApplicationActivity and the platform services
-// (one main thread with a work queue, timers, the assemblies to scan, named sizes) that Xamarin.Forms runs on.
+// (one main thread with a work queue, timers, the assemblies to scan, named sizes, the renderers' registrar) that
+// Xamarin.Forms runs on.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -32,6 +33,7 @@ namespace Xamarin.Forms
             Device.SetIdiom(TargetIdiom.Phone);
             Device.SetFlags(new string[0]);
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+            Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
         }
     }
 }
@@ -161,6 +163,9 @@ namespace Xamarin.Forms.Platform.Android
                 try
                 {
                     action();
+                    // The queue is done: Android lays out the screen, making the renderers of the elements shown.
+                    if (queue.Count == 0)
+                        Phone.Layout();
                 }
                 catch (Exception e)
                 {

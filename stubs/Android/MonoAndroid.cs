@@ -2,6 +2,7 @@
 // exception hook the Android head uses. What the phone's user would see or start is handed to the host through Phone.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Xamarin.Forms.Platform.Android;
 
 namespace Android.App
@@ -32,7 +33,7 @@ namespace Android.App
         public global::Android.Content.Intent Intent { get; set; } = new global::Android.Content.Intent();
         public Application Application => (Application)global::Android.App.Application.Context;
         public global::Android.Views.LayoutInflater LayoutInflater => new global::Android.Views.LayoutInflater();
-        /// <summary>The activity's action bar: the tabs are Forms pages here, so it has no native tabs.</summary>
+        /// <summary>The activity's action bar, which holds the tabs.</summary>
         public ActionBar ActionBar { get; } = new ActionBar();
 
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions,
@@ -100,8 +101,10 @@ namespace Android.App
 
     public class ActionBar
     {
-        public int TabCount => 0;
-        public Tab GetTabAt(int index) => null;
+        /// <summary>The tabs, one per page of the tabbed page shown (Forms' TabbedRenderer makes them).</summary>
+        internal List<Tab> Tabs { get; } = new List<Tab>();
+        public int TabCount => Tabs.Count;
+        public Tab GetTabAt(int index) => Tabs[index];
         public void SetStackedBackgroundDrawable(global::Android.Graphics.Drawables.Drawable drawable) { }
 
         public class Tab
@@ -175,11 +178,12 @@ namespace Android.Content
             name == NotificationService ? new global::Android.App.NotificationManager()
             : name == TelephonyService ? (object)new global::Android.Telephony.TelephonyManager() : null;
 
-        /// <summary>Hands the intent to the host (Phone.StartedActivities).</summary>
+        /// <summary>Hands the intent to the host (Phone.StartedActivities) and prints it.</summary>
         public void StartActivity(Intent intent)
         {
             lock (Phone.StartedActivities)
                 Phone.StartedActivities.Add(intent);
+            Console.WriteLine($"[atividade] {intent.Action} {intent.Data}");
         }
     }
 }
@@ -196,15 +200,24 @@ namespace Android.Content.Res
 {
     public class Resources
     {
-        /// <summary>The id of the app's resource named so, from its Resource class (AssemblyName.Resource), or 0.</summary>
-        public int GetIdentifier(string name, string defType, string defPackage)
+        // The app's resources: the fields of its Resource class's nested classes (AssemblyName.Resource+Drawable, +Id …).
+        static IEnumerable<System.Reflection.FieldInfo> Fields() => AppDomain.CurrentDomain.GetAssemblies()
+            .SelectMany(a => a.GetType(a.GetName().Name + ".Resource")?.GetNestedTypes() ?? Type.EmptyTypes).SelectMany(t => t.GetFields());
+
+        /// <summary>The id of the app's resource named so, from its Resource class, or 0.</summary>
+        public int GetIdentifier(string name, string defType, string defPackage) =>
+            (int?)Fields().FirstOrDefault(f => f.Name == name && f.DeclaringType.Name.Equals(defType, StringComparison.OrdinalIgnoreCase))?.GetValue(null) ?? 0;
+
+        public string GetResourceEntryName(int resid) => Entry(resid).Name;
+
+        /// <summary>The app's layout with that id, which its assembly carries as the resource layout/NAME.xml.</summary>
+        internal System.Xml.Linq.XElement GetLayout(int id)
         {
-            var kind = char.ToUpperInvariant(defType[0]) + defType.Substring(1);
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
-                if (assembly.GetType(assembly.GetName().Name + ".Resource+" + kind)?.GetField(name) is System.Reflection.FieldInfo field)
-                    return (int)field.GetValue(null);
-            return 0;
+            var entry = Entry(id);
+            return System.Xml.Linq.XElement.Load(entry.DeclaringType.Assembly.GetManifestResourceStream($"layout/{entry.Name}.xml"));
         }
+
+        System.Reflection.FieldInfo Entry(int resid) => Fields().First(f => f.GetValue(null) is int id && id == resid);
     }
 }
 

@@ -1,11 +1,17 @@
 // Stands in for part of Xamarin.Forms.Platform.Android: the platform that shows the app's pages (sending Appearing and
-// Disappearing as Android does) and the phone's screen and touch, as text, for the tests and the console host.
+// Disappearing as Android does, making the renderers) and the phone's screen and touch, as text, for the tests and the
+// console host.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using Android.Gms.Maps;
+using Android.Gms.Maps.Model;
+using Xamarin.Forms.Internals;
+using AView = Android.Views.View;
 
 namespace Xamarin.Forms.Platform.Android
 {
@@ -16,6 +22,7 @@ namespace Xamarin.Forms.Platform.Android
         static Application app;
         static readonly HashSet<Page> hooked = new HashSet<Page>();
         static readonly Dictionary<Page, Page> shownTab = new Dictionary<Page, Page>();
+        static readonly ConditionalWeakTable<Element, AView> renderers = new ConditionalWeakTable<Element, AView>();
 
         public static TimeSpan IdleTimeout { get; set; } = TimeSpan.FromSeconds(30);
 
@@ -94,6 +101,22 @@ namespace Xamarin.Forms.Platform.Android
             return chain;
         }
 
+        /// <summary>Makes, once, the exported renderer of each element the app shows, as Android does when the element
+        /// comes on the screen.</summary>
+        internal static void Layout()
+        {
+            if (Top() is Page top)
+                foreach (var element in All(top).OfType<VisualElement>().ToList())
+                    if (!renderers.TryGetValue(element, out _) && Registrar.Registered.GetHandlerTypeForObject(element) is Type type)
+                    {
+                        var renderer = (AView)Activator.CreateInstance(type);
+                        renderers.Add(element, renderer);
+                        ((IVisualElementRenderer)renderer).SetElement(element);
+                    }
+        }
+
+        static IEnumerable<Element> All(Element root) => new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(All));
+
         static Page Top() => app?.NavigationProxy.ModalStack.LastOrDefault() ?? app?.MainPage;
         static bool OnScreen(Page page) => Chain().Contains(page);
 
@@ -138,7 +161,7 @@ namespace Xamarin.Forms.Platform.Android
             var titled = chain.LastOrDefault(p => p.Parent is NavigationPage && !string.IsNullOrEmpty(p.Title)) ?? chain.Last();
             var lines = new List<string> { "# " + titled.Title };
             lines.AddRange(chain.OfType<MultiPage<Page>>().Select(tabs =>
-                "tabs: " + string.Join(" | ", tabs.Children.Select(c => c == tabs.CurrentPage ? $"<{c.Title}>" : c.Title))));
+                "tabs: " + string.Join(" | ", tabs.Children.Select((c, i) => c == tabs.CurrentPage ? $"<{TabTitle(tabs, i)}>" : TabTitle(tabs, i)))));
             lines.AddRange(chain.SelectMany(p => p.ToolbarItems).Select(t => $"toolbar: [{t.Text}]"));
             foreach (var element in Visible(chain.Last(), false))
             {
@@ -149,6 +172,21 @@ namespace Xamarin.Forms.Platform.Android
             }
             return string.Join(Environment.NewLine, lines);
         });
+
+        /// <summary>The tab's custom view, when its renderer gave it one: its text and its icon's drawable name; else the page's title.</summary>
+        static string TabTitle(MultiPage<Page> tabs, int index)
+        {
+            var view = renderers.TryGetValue(tabs, out var renderer) ? ((global::Android.App.Activity)renderer.Context).ActionBar.Tabs[index].CustomView : null;
+            if (view == null) return tabs.Children[index].Title;
+            var text = Tree(view).OfType<global::Android.Widget.TextView>().First().Text;
+            var icon = Tree(view).OfType<global::Android.Widget.ImageView>().First().ImageResource;
+            return $"{text} ({view.Context.Resources.GetResourceEntryName(icon)})";
+        }
+
+        static IEnumerable<AView> Tree(AView view) => new[] { view }.Concat((view as global::Android.Views.ViewGroup)?.Children.SelectMany(Tree) ?? new AView[0]);
+
+        /// <summary>The GoogleMap the map's renderer draws on, or null when it has none.</summary>
+        static GoogleMap NativeMap(Element map) => renderers.TryGetValue(map, out var renderer) ? (renderer as Maps.Android.MapRenderer)?.Control.Map : null;
 
         static IEnumerable<string> Texts(Element root) => Visible(root, true).Select(Describe).Where(d => d != null);
 
@@ -172,6 +210,9 @@ namespace Xamarin.Forms.Platform.Android
                 case WebView web:
                     var html = (web.Source as HtmlWebViewSource)?.Html ?? (web.Source as UrlWebViewSource)?.Url ?? "";
                     return "web: " + Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(html, "<[^>]*>", " ")), @"\s+", " ").Trim();
+                case Maps.Map map when NativeMap(map) is GoogleMap native:
+                    return native.Markers.Count == 0 ? null : string.Join(Environment.NewLine, native.Markers.Select(m =>
+                        FormattableString.Invariant($"marker: {m.Title}, {m.Snippet} ({m.Position.Latitude}, {m.Position.Longitude})")));
                 case View view when view.GetType().GetProperty("Pins")?.GetValue(view) is System.Collections.IEnumerable pins:
                     // Xamarin.Forms.Maps pins (another assembly): their Label and Address.
                     return string.Join(Environment.NewLine, pins.Cast<object>().Select(pin =>
@@ -256,6 +297,18 @@ namespace Xamarin.Forms.Platform.Android
         {
             var tabs = Chain().OfType<MultiPage<Page>>().FirstOrDefault(t => t.Children.Any(c => c.Title == title)) ?? throw Missing($"tab \"{title}\"");
             tabs.CurrentPage = tabs.Children.First(c => c.Title == title);
+        });
+
+        /// <summary>Taps the info window of the marker with that title, on a map on the screen.</summary>
+        public static Task InfoAsync(string title) => ActAsync(() =>
+        {
+            foreach (var native in OnPage().OfType<Maps.Map>().Select(NativeMap).Where(n => n != null))
+                if (native.Markers.FirstOrDefault(m => m.Title == title) is Marker marker)
+                {
+                    native.ClickInfoWindow(marker);
+                    return;
+                }
+            throw Missing($"marker \"{title}\"");
         });
 
         /// <summary>Presses back: the pages may handle it (a NavigationPage pops), else the top modal is popped.</summary>

@@ -2,6 +2,7 @@
 // its markers), Xamarin.Forms.Maps' Android Init and ZXing.Net.Mobile's scanner setup, as the Android head calls them.
 // The Firebase token is made once and kept in the shared preferences "com.google.firebase.iid" (key "token").
 using System;
+using System.Collections.Generic;
 using Android.Gms.Maps.Model;
 
 namespace Firebase
@@ -61,8 +62,8 @@ namespace Android.Gms.Maps
 
     public class MapView : global::Android.Views.ViewGroup
     {
-        GoogleMap map;
-        public void GetMapAsync(IOnMapReadyCallback callback) => callback.OnMapReady(map = map ?? new GoogleMap());
+        internal GoogleMap Map { get; private set; }
+        public void GetMapAsync(IOnMapReadyCallback callback) => callback.OnMapReady(Map = Map ?? new GoogleMap());
     }
 
     public class UiSettings
@@ -86,17 +87,23 @@ namespace Android.Gms.Maps
             public Marker Marker { get; }
         }
 
-        // Raised when the user taps a marker's info window; nobody taps a map here.
-#pragma warning disable CS0067
+        /// <summary>Raised when the user taps a marker's info window (the host's "info TITLE").</summary>
         public event EventHandler<InfoWindowClickEventArgs> InfoWindowClick;
-#pragma warning restore CS0067
         public UiSettings UiSettings { get; } = new UiSettings();
+        internal List<Marker> Markers { get; } = new List<Marker>();
 
-        public void Clear() { }
+        public void Clear() => Markers.Clear();
         public void SetInfoWindowAdapter(IInfoWindowAdapter adapter) { }
         public void AddPolyline(PolylineOptions options) { }
 
-        public Marker AddMarker(MarkerOptions options) => new Marker(options.Position);
+        public Marker AddMarker(MarkerOptions options)
+        {
+            var marker = new Marker(options.Position) { Title = options.Title, Snippet = options.Snippet };
+            Markers.Add(marker);
+            return marker;
+        }
+
+        internal void ClickInfoWindow(Marker marker) => InfoWindowClick?.Invoke(this, new InfoWindowClickEventArgs(marker));
     }
 }
 
@@ -117,14 +124,18 @@ namespace Android.Gms.Maps.Model
     {
         public Marker(LatLng position) => Position = position;
         public LatLng Position { get; }
+        public string Title { get; internal set; }
+        public string Snippet { get; internal set; }
     }
 
     public class MarkerOptions
     {
         public LatLng Position { get; private set; }
+        public string Title { get; private set; }
+        public string Snippet { get; private set; }
         public MarkerOptions SetPosition(LatLng position) { Position = position; return this; }
-        public MarkerOptions SetTitle(string title) => this;
-        public MarkerOptions SetSnippet(string snippet) => this;
+        public MarkerOptions SetTitle(string title) { Title = title; return this; }
+        public MarkerOptions SetSnippet(string snippet) { Snippet = snippet; return this; }
     }
 
     public class PolylineOptions

@@ -26,14 +26,15 @@ for (string line; (line = Console.ReadLine()?.Trim()) != null && line != "quit";
 		"back" => Phone.BackAsync,
 		"refresh" => Phone.RefreshAsync,
 		"more" => Phone.MoreAsync,
+		"info" => () => Phone.InfoAsync(arg),
 		"push" => () => Launcher.PushAsync(arg),
 		"token" => Launcher.TokenAsync,
 		"open" => Launcher.OpenAsync,
-		_ => () => throw new ArgumentException($"unknown command \"{words[0]}\": tap, select, type, pick, tab, back, refresh, more, push, token, open, quit"),
+		_ => () => throw new ArgumentException($"unknown command \"{words[0]}\": tap, select, type, pick, tab, back, refresh, more, info, push, token, open, quit"),
 	});
 }
 
-// Dialogs, toasts and notifications print themselves as they show; the screen follows each action.
+// Dialogs, toasts, notifications and started activities print themselves as they show; the screen follows each action.
 static async Task Run(Func<Task> action)
 {
 	try

@@ -1,6 +1,7 @@
 // Starts the Android head (002) as the launcher does, through the host's Launcher, on a fresh preferences folder and
 // against the API stand-in; pushes and token refreshes are delivered as Android delivers them.
 using Android.Content;
+using GartaDor.AppMessages.Controls;
 using GartaDor.AppMessages.Droid;
 using GartaDor.AppMessages.Droid.Infra;
 using GartaDor.AppMessages.Infra;
@@ -10,6 +11,7 @@ using GartaDor.AppMessages.Stubs.AndroidHost;
 using GartaDor.AppMessages.Stubs.MessagesApi;
 using GartaDor.AppMessages.Testing;
 using Newtonsoft.Json;
+using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 
@@ -48,7 +50,43 @@ public class DroidTests : IClassFixture<ApiFixture>, IDisposable
 	public async Task Without_a_saved_account_the_app_starts_on_an_empty_clinic_list()
 	{
 		await LaunchAsync();
-		Assert.Equal("# Clínicas\ntabs: <Clínicas> | Informações\nlist:\n  [Todas]", Screen.ReplaceLineEndings("\n"));
+		Assert.Equal("# Clínicas\ntabs: <Clínicas (homeazulmenu)> | Informações (infocinzamenu)\nlist:\n  [Todas]", Screen.ReplaceLineEndings("\n"));
+	}
+
+	[Fact]
+	public async Task The_chosen_tab_gets_the_blue_icon_and_the_other_the_grey_one()
+	{
+		await LaunchAsync();
+		await Phone.TabAsync("Informações");
+		Assert.Contains("tabs: Clínicas (homecinzamenu) | <Informações (infoazulmenu)>", Screen);
+	}
+
+	[Fact]
+	public async Task An_address_map_has_its_marker_and_its_info_window_opens_the_pin_link()
+	{
+		Save(Maria);
+		await LaunchAsync();
+		await Phone.SelectAsync("Clínica Vida Plena");
+		await Phone.SelectAsync(Maria.Email);
+		await Phone.TapAsync("Endereços");
+		await Phone.SelectAsync("Rua das Flores, 120 - Centro");
+		Assert.Contains("marker: Casa, Rua das Flores, 120 - Centro (-22.9056, -47.0608)", Screen);
+
+		await Phone.InfoAsync("Casa");
+		var started = Phone.StartedActivities.Last();
+		Assert.Equal((Intent.ActionView, "https://upload.wikimedia.org/wikipedia/en/6/60/Kratos_PS4.jpg"), (started.Action, started.Data.ToString()));
+	}
+
+	[Fact]
+	public async Task An_opened_message_web_view_takes_the_height_of_its_content()
+	{
+		Save(Maria);
+		await LaunchAsync();
+		await Phone.SelectAsync("Clínica Vida Plena");
+		await Phone.SelectAsync(Maria.Email);
+		await Phone.SelectAsync("Lembrete de consulta");
+		var webView = Phone.CurrentPage.FindByName<StackLayout>("stkMessage").Children.OfType<CustomWebView>().Single();
+		Assert.True(webView.HeightRequest > 0);
 	}
 
 	[Fact]
