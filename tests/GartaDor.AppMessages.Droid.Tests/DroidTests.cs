@@ -90,7 +90,7 @@ public class DroidTests : IClassFixture<ApiFixture>, IDisposable
 	}
 
 	[Fact]
-	public async Task An_added_account_is_saved_and_a_restart_logs_it_in_again_and_lists_its_clinics()
+	public async Task An_added_account_is_saved_with_the_phone_token_and_a_restart_logs_it_in_again_and_lists_its_clinics()
 	{
 		await LaunchAsync();
 		await Phone.TabAsync("Informações");
@@ -100,6 +100,7 @@ public class DroidTests : IClassFixture<ApiFixture>, IDisposable
 		await Phone.TapAsync("Adicionar");
 		var saved = Assert.Single(Saved);
 		Assert.Equal((Maria.Email, Maria.Password, "1,2"), (saved.Email, saved.Password, string.Join(",", saved.Clinics)));
+		Assert.Equal(new[] { GartaDorAppMessagesApplication.FCMToken }, MessagesApiServer.FcmTokensOf(Maria.Email));
 
 		await LaunchAsync();
 		Assert.NotEqual(saved.AccessToken, Assert.Single(GartaDorAppMessagesApplication.CurrentUsers).AccessToken);

@@ -91,6 +91,9 @@ namespace GartaDor.AppMessages.ViewModels
                                 else
                                     currentUsers.Add(currentUser);
                                 DependencyService.Get<IUserPreferences>().PutString("currentUsers", JsonConvert.SerializeObject(currentUsers));
+                                // The phone's push token, kept at start or on a refresh, is registered for the new account.
+                                if (!string.IsNullOrEmpty(GartaDorAppMessagesApplication.FCMToken))
+                                    await APIHelper.AddClientFCMToken(currentUser, GartaDorAppMessagesApplication.FCMToken);
 
                                 await _navigation.PopAsync();
                             }
