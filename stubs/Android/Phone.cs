@@ -213,10 +213,9 @@ namespace Xamarin.Forms.Platform.Android
                 case Maps.Map map when NativeMap(map) is GoogleMap native:
                     return native.Markers.Count == 0 ? null : string.Join(Environment.NewLine, native.Markers.Select(m =>
                         FormattableString.Invariant($"marker: {m.Title}, {m.Snippet} ({m.Position.Latitude}, {m.Position.Longitude})")));
-                case View view when view.GetType().GetProperty("Pins")?.GetValue(view) is System.Collections.IEnumerable pins:
-                    // Xamarin.Forms.Maps pins (another assembly): their Label and Address.
-                    return string.Join(Environment.NewLine, pins.Cast<object>().Select(pin =>
-                        $"pin: {pin.GetType().GetProperty("Label")?.GetValue(pin)}, {pin.GetType().GetProperty("Address")?.GetValue(pin)}"));
+                case Maps.Map map:
+                    // Without a renderer: the Forms pins, their Label and Address.
+                    return string.Join(Environment.NewLine, map.Pins.Select(pin => $"pin: {pin.Label}, {pin.Address}"));
                 default:
                     return null;
             }
