@@ -72,9 +72,10 @@ public class DroidTests : IClassFixture<ApiFixture>, IDisposable
 		await Phone.SelectAsync("Rua das Flores, 120 - Centro");
 		Assert.Contains("marker: Casa, Rua das Flores, 120 - Centro (-22.9056, -47.0608)", Screen);
 
+		var before = Phone.StartedActivities.Count;
 		await Phone.InfoAsync("Casa");
 		var started = Phone.StartedActivities.Last();
-		Assert.Equal((Intent.ActionView, "https://upload.wikimedia.org/wikipedia/en/6/60/Kratos_PS4.jpg"), (started.Action, started.Data.ToString()));
+		Assert.Equal((1, Intent.ActionView, "https://upload.wikimedia.org/wikipedia/en/6/60/Kratos_PS4.jpg"), (Phone.StartedActivities.Count - before, started.Action, started.Data.ToString()));
 	}
 
 	[Fact]

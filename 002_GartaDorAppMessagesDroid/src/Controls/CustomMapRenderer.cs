@@ -37,7 +37,6 @@ namespace GartaDor.AppMessages.Droid.Controls
             {
                 var formsMap = (CustomMap)e.NewElement;
                 customPins = formsMap.CustomPins;
-                Control.GetMapAsync(this);
                 routeCoordinates = formsMap.RouteCoordinates;
                 Control.GetMapAsync(this);
             }
