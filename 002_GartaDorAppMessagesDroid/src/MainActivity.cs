@@ -28,18 +28,21 @@ namespace GartaDor.AppMessages.Droid
         Theme = "@style/AppTheme.Bar")]
     public class MainActivity : global::Xamarin.Forms.Platform.Android.FormsApplicationActivity
     {
+        EventHandler<RaiseThrowableEventArgs> androidExceptions;
+        UnhandledExceptionEventHandler domainExceptions;
+
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
 
 
             // Register for unhandled exceptions taking place throughout the .NET framework.
-            AndroidEnvironment.UnhandledExceptionRaiser += (sender, args) => {
+            AndroidEnvironment.UnhandledExceptionRaiser += androidExceptions = (sender, args) => {
                 Toast.MakeText(this, args.Exception.ToString(), ToastLength.Long).Show();
             };
 
             // Register for unhandled exceptions taking place throughout the Android runtime.
-            AppDomain.CurrentDomain.UnhandledException += (s, e) => {
+            AppDomain.CurrentDomain.UnhandledException += domainExceptions = (s, e) => {
                 Toast.MakeText(this, e.ExceptionObject.ToString(), ToastLength.Long).Show();
             };
 
@@ -104,6 +107,14 @@ namespace GartaDor.AppMessages.Droid
         }
 
 
+        protected override void OnDestroy()
+        {
+            // Both events are static: the handlers of this activity go with it.
+            AndroidEnvironment.UnhandledExceptionRaiser -= androidExceptions;
+            AppDomain.CurrentDomain.UnhandledException -= domainExceptions;
+            base.OnDestroy();
+        }
+
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults)
         {
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
@@ -119,7 +130,7 @@ namespace GartaDor.AppMessages.Droid
                     System.Console.Write(((Android.Telephony.TelephonyManager)this.GetSystemService(Android.Content.Context.TelephonyService)).Line1Number);
                 }
                 else {
-                    System.Console.Write("PERM", (object)"The user denied access!");
+                    System.Console.Write("PERM: {0}", (object)"The user denied access!");
                 }
             }
 

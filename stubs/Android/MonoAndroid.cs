@@ -25,7 +25,7 @@ namespace Android.App
     public enum Result { Ok = -1 }
 
     [Flags]
-    public enum PendingIntentFlags { OneShot = 0x40000000 }
+    public enum PendingIntentFlags { OneShot = 0x40000000, UpdateCurrent = 0x08000000 }
 
     public partial class Activity
     {
@@ -35,6 +35,11 @@ namespace Android.App
         public global::Android.Views.LayoutInflater LayoutInflater => new global::Android.Views.LayoutInflater();
         /// <summary>The activity's action bar, which holds the tabs.</summary>
         public ActionBar ActionBar { get; } = new ActionBar();
+
+        /// <summary>The host calls it on the activity that a new one replaces.</summary>
+        protected virtual void OnDestroy()
+        {
+        }
 
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions,
             [global::Android.Runtime.GeneratedEnum] global::Android.Content.PM.Permission[] grantResults)
@@ -46,13 +51,41 @@ namespace Android.App
     {
     }
 
-    /// <summary>An intent to be started later; the host opens a notification's through its Intent.</summary>
+    /// <summary>
+    /// An intent to be started later, kept by the system as Android keeps it: asking again with the same request code
+    /// and an intent for the same activity, action and data gives the pending one, with its old extras unless
+    /// UpdateCurrent puts the new intent in; a OneShot one is no longer pending once sent.
+    /// </summary>
     public class PendingIntent
     {
+        static readonly List<PendingIntent> pending = new List<PendingIntent>();
+        int requestCode;
+        PendingIntentFlags flags;
+
         public global::Android.Content.Intent Intent { get; private set; }
 
         public static PendingIntent GetActivity(global::Android.Content.Context context, int requestCode,
-            global::Android.Content.Intent intent, PendingIntentFlags flags) => new PendingIntent { Intent = intent };
+            global::Android.Content.Intent intent, PendingIntentFlags flags)
+        {
+            lock (pending)
+            {
+                var same = pending.FirstOrDefault(p => p.requestCode == requestCode && p.Intent.Component == intent.Component
+                    && p.Intent.Action == intent.Action && p.Intent.Data?.ToString() == intent.Data?.ToString());
+                if (same == null)
+                    pending.Add(same = new PendingIntent { requestCode = requestCode, Intent = intent, flags = flags });
+                else if (flags.HasFlag(PendingIntentFlags.UpdateCurrent))
+                    same.Intent = intent;
+                return same;
+            }
+        }
+
+        /// <summary>The host sends it when its notification is tapped: the intent to start.</summary>
+        public global::Android.Content.Intent Send()
+        {
+            if (flags.HasFlag(PendingIntentFlags.OneShot))
+                lock (pending) pending.Remove(this);
+            return Intent;
+        }
     }
 
     public class Notification

@@ -14,6 +14,7 @@ public static class Launcher
 {
 	static readonly Type[] types = Assembly.Load("GartaDor.AppMessages.Droid").GetTypes();
 	static Context AppContext => Android.App.Application.Context;
+	static Activity current;
 
 	static Type Filtering(string action) =>
 		types.Single(t => t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(action)));
@@ -30,12 +31,15 @@ public static class Launcher
 	/// <summary>A new instance of the intent's activity, OnCreate with the intent (ClearTop without OnNewIntent).</summary>
 	public static Task StartAsync(Intent intent) => Phone.RunAsync(() =>
 	{
-		// The App of the activity this one replaces stops listening, as when Android has collected it.
+		// The activity this one replaces is destroyed, and its App stops listening, as when Android has collected it.
+		current?.GetType().GetMethod("OnDestroy", BindingFlags.Instance | BindingFlags.NonPublic)
+			.Invoke(current, BindingFlags.DoNotWrapExceptions, null, null, null);
 		if (Xamarin.Forms.Application.Current is Xamarin.Forms.Application old)
 			foreach (var message in new[] { "FilterClinics", "UpdateFilterName" })
 				MessagingCenter.Unsubscribe<string>(old, message);
 		var activity = (Activity)Activator.CreateInstance(intent.Component);
 		activity.Intent = intent;
+		current = activity;
 		activity.GetType().GetMethod("OnCreate", BindingFlags.Instance | BindingFlags.NonPublic)
 			.Invoke(activity, BindingFlags.DoNotWrapExceptions, null, new object[] { null }, null);
 	});
@@ -60,6 +64,6 @@ public static class Launcher
 			newest = Phone.Notifications.LastOrDefault() ?? throw new InvalidOperationException("no notification to open");
 			if (newest.AutoCancel) Phone.Notifications.Remove(newest);
 		}
-		return StartAsync(newest.ContentIntent.Intent);
+		return StartAsync(newest.ContentIntent.Send());
 	}
 }

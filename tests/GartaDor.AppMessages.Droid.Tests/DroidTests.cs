@@ -139,6 +139,8 @@ public class DroidTests : IClassFixture<ApiFixture>, IDisposable
 	{
 		Save(Maria);
 		await LaunchAsync();
+		// An earlier push, not opened: the new one takes its place.
+		await Launcher.PushAsync("{\"title\":\"Antes\",\"message\":\"Outra\",\"clinicId\":2,\"messageId\":1,\"messageType\":1,\"scheduleId\":0}");
 		await Launcher.PushAsync($"{{\"title\":\"Aviso\",\"message\":\"Toque para ver\",\"clinicId\":{clinicId},\"messageId\":{messageId},\"messageType\":{type},\"scheduleId\":{scheduleId}}}");
 		var notification = Assert.Single(Phone.Notifications);
 		var extras = new[] { "clinicId", "messageId", "messageType", "scheduleId" }.Select(notification.ContentIntent.Intent.GetStringExtra);

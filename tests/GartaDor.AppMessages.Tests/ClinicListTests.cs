@@ -34,7 +34,7 @@ public class ClinicListTests : AppTest
 		await Phone.TapAsync("Laboratórios");
 		await Phone.TapAsync("Laboratórios");
 		Assert.Contains("[Todas]", Screen);
-		Assert.Contains("Clínica Sorriso", Screen);
+		Assert.Single(Screen.Split('\n'), line => line.Contains("Clínica Sorriso"));
 	}
 
 	[Fact]

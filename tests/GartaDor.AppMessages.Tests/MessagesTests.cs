@@ -27,6 +27,11 @@ public class MessagesTests : AppTest
 		await Phone.SelectAsync("Clínica Vida Plena");
 		Assert.Contains("- maria@exemplo.com.br | 11987654321 | 5 não lidas", Screen);
 		Assert.Contains("- 19991234567 | 1 não lidas", Screen);
+
+		var row = ((ListGroupMessagesViewModel)Phone.CurrentPage.BindingContext).Groups.Single(g => g.TupCurrentUser.Item1.Token != null);
+		row.UnreadMessages = 0;
+		row.UpdateUnreadMessages();
+		Assert.Contains("- 19991234567 | 0 não lidas", Screen);
 	}
 
 	[Fact]

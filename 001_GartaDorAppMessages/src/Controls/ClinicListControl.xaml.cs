@@ -1,5 +1,4 @@
 using GartaDor.AppMessages.ViewModels;
-using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -22,14 +21,6 @@ namespace GartaDor.AppMessages.Controls
         {
             base.OnBindingContextChanged();
             (BindingContext as ClinicListPageViewModel)?.LoadDataAsync();
-        }
-
-        protected override void OnParentSet()
-        {
-            base.OnParentSet();
-            // ClinicListPage adds a new control each time it appears: only the newest is shown.
-            foreach (var older in (Parent as Layout<View>)?.Children.OfType<ClinicListControl>().Where(x => x != this) ?? Enumerable.Empty<ClinicListControl>())
-                older.IsVisible = false;
         }
 
         async void LstView_ItemSelected(object sender, SelectedItemChangedEventArgs e)

@@ -48,7 +48,13 @@ namespace GartaDor.AppMessages.ViewModels
             _navigation = navigation;
             Clinics = new ObservableCollection<ClinicViewModel>();
             // The first load runs before the saved accounts have logged in again.
-            GartaDorAppMessagesApplication.CurrentUsersLoaded += (sender, e) => LoadDataAsync();
+            GartaDorAppMessagesApplication.CurrentUsersLoaded += CurrentUsersLoaded;
+        }
+
+        void CurrentUsersLoaded(object sender, EventArgs e)
+        {
+            GartaDorAppMessagesApplication.CurrentUsersLoaded -= CurrentUsersLoaded;
+            LoadDataAsync();
         }
 
         public async Task LoadDataAsync()

@@ -91,9 +91,10 @@ namespace GartaDor.AppMessages.ViewModels
                     _goForNewRegisters = true;
                 }
 
-                var response = await APIHelper.GetMessagesByClinic(ActualUser, Clinic.Id, this._currentPage++);
+                var response = await APIHelper.GetMessagesByClinic(ActualUser, Clinic.Id, this._currentPage);
                 if (response.Error == null)
                 {
+                    _currentPage++;
                     if (_goForNewRegisters)
                     {
                         // Dates come in UTC and are shown in the phone's time, as on the message page.

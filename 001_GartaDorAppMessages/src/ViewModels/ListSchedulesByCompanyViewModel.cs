@@ -63,9 +63,10 @@ namespace GartaDor.AppMessages.ViewModels
                 }
 
                 var currentUser = GartaDorAppMessagesApplication.CurrentUsers.FirstOrDefault(x => !string.IsNullOrEmpty(x.AccessToken));
-                var response = await APIHelper.ListSchedulesByUser(currentUser, _selectedClinic.Id, this._currentPage++);
+                var response = await APIHelper.ListSchedulesByUser(currentUser, _selectedClinic.Id, this._currentPage);
                 if (response.Error == null)
                 {
+                    _currentPage++;
                     if(_goForNewRegisters)
                     {
                         foreach (var item in response.Response)

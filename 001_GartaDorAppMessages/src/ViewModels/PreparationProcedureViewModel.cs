@@ -266,8 +266,8 @@ namespace GartaDor.AppMessages.ViewModels
 
         /// <summary>
         /// Each get returns a new Command. On success the data reloads so the confirmation flags
-        /// follow the server state. The reload is not awaited, so the success toast shows while it
-        /// runs.
+        /// follow the server state. The reload hides the loading when it ends, and the success
+        /// toast shows after it.
         /// </summary>
         public ICommand ConfirmReceipt
         {
@@ -284,8 +284,9 @@ namespace GartaDor.AppMessages.ViewModels
 
                         if (response.Error == null)
                         {
-                            LoadDataAsync();
+                            await LoadDataAsync();
                             UserDialogs.Instance.ShowSuccess("Procedimento recebido", 2000);
+                            return;
                         }
                         else
                         {

@@ -35,6 +35,7 @@ namespace GartaDor.AppMessages.Views
 			// This runs on every appearance, so the back button stays hidden after returning from
 			// a pushed page.
 			NavigationPage.SetHasBackButton(this, false);
+			gridControl.Children.Clear();
 			gridControl.Children.Add(new ClinicListControl());
 		}
 	}

@@ -53,8 +53,8 @@ namespace GartaDor.AppMessages.Views
 
         async void GartaDorAppMessagesApplication_CurrentUsersLoaded(object sender, EventArgs e)
         {
-            // The fields are cleared once a notification is handled, so later raises of
-            // CurrentUsersLoaded stop here.
+            GartaDorAppMessagesApplication.CurrentUsersLoaded -= GartaDorAppMessagesApplication_CurrentUsersLoaded;
+            // Only the first raise of CurrentUsersLoaded is handled: the page stops listening here.
             if (!string.IsNullOrEmpty(_clinicId) && !string.IsNullOrEmpty(_messageId) && !string.IsNullOrEmpty(_messageType) && !_alreadyPush)
             {
                 // This is set before the first await, so a raise that arrives during the load is
@@ -112,7 +112,12 @@ namespace GartaDor.AppMessages.Views
                     viewModel.RunningOperation = false;
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                if (CurrentPage.BindingContext is BaseViewModel viewModel)
+                    viewModel.RunningOperation = false;
+                Acr.UserDialogs.UserDialogs.Instance.Alert(ex.Message);
+            }
             // This runs after the catch, so the one-shot state is reset on failure too, and a
             // later notification can still be handled.
             _alreadyPush = false;
@@ -151,7 +156,12 @@ namespace GartaDor.AppMessages.Views
                     viewModel.RunningOperation = false;
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                if (CurrentPage.BindingContext is BaseViewModel viewModel)
+                    viewModel.RunningOperation = false;
+                Acr.UserDialogs.UserDialogs.Instance.Alert(ex.Message);
+            }
             _alreadyPush = false;
             _clinicId = null;
             _messageId = null;
@@ -185,7 +195,12 @@ namespace GartaDor.AppMessages.Views
                     viewModel.RunningOperation = false;
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                if (CurrentPage.BindingContext is BaseViewModel viewModel)
+                    viewModel.RunningOperation = false;
+                Acr.UserDialogs.UserDialogs.Instance.Alert(ex.Message);
+            }
             _alreadyPush = false;
             _clinicId = null;
             _messageId = null;

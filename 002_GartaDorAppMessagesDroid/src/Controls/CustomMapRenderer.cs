@@ -80,13 +80,13 @@ namespace GartaDor.AppMessages.Droid.Controls
             NativeMap.UiSettings.ScrollGesturesEnabled = Map.HasScrollEnabled;
             map = googleMap;
 
-            var polylineOptions = new PolylineOptions();
-            // ARGB 0x66FF0000 is red at alpha 0x66 (102 of 255, about 40% opaque).
-            polylineOptions.InvokeColor(0x66FF0000);
             ((CustomMap)Element).DrawDirection = new Action(() =>
             {
-                // routeCoordinates is read when DrawDirection runs, not now. Every run appends the
-                // points to the same options object.
+                var polylineOptions = new PolylineOptions();
+                // ARGB 0x66FF0000 is red at alpha 0x66 (102 of 255, about 40% opaque).
+                polylineOptions.InvokeColor(0x66FF0000);
+                // routeCoordinates is read when DrawDirection runs, not now. Each run draws a new
+                // polyline with the points it holds then.
                 foreach (var position in routeCoordinates)
                 {
                     polylineOptions.Add(new LatLng(position.Latitude, position.Longitude));

@@ -17,9 +17,13 @@ namespace GartaDor.AppMessages.Droid.Controls
         /// </summary>
         internal class ExtendedWebViewClient : WebViewClient
         {
+            readonly CustomWebViewRenderer _renderer;
+
+            public ExtendedWebViewClient(CustomWebViewRenderer renderer) => _renderer = renderer;
+
             public override async void OnPageFinished(Android.Webkit.WebView view, string url)
             {
-                if (_xwebView != null)
+                if (_renderer._xwebView != null)
                 {
                     int delayMaxAttempts = 10;
                     // Waits up to 10 × 100 ms = 1 s for a nonzero content height, then uses
@@ -29,17 +33,16 @@ namespace GartaDor.AppMessages.Droid.Controls
                         await Task.Delay(100);
                     }
 
-                    _xwebView.HeightRequest = view.ContentHeight;
+                    _renderer._xwebView.HeightRequest = view.ContentHeight;
                 }
                 base.OnPageFinished(view, url);
             }
         }
 
         /// <summary>
-        /// Static, so every instance shares it and the most recently attached element is the one
-        /// resized.
+        /// The element this renderer shows, the one its client resizes.
         /// </summary>
-        private static CustomWebView _xwebView;
+        private CustomWebView _xwebView;
         private Android.Webkit.WebView _webView;
 
         protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.WebView> e)
@@ -50,7 +53,7 @@ namespace GartaDor.AppMessages.Droid.Controls
             // The client is installed only on the first attach.
             if (e.OldElement == null)
             {
-                _webView.SetWebViewClient(new ExtendedWebViewClient());
+                _webView.SetWebViewClient(new ExtendedWebViewClient(this));
             }
         }
     }

@@ -76,7 +76,7 @@ namespace GartaDor.AppMessages.Droid.Services
                 resultIntent.PutExtra("messageId", notificationData.messageId + "");
                 resultIntent.PutExtra("messageType", notificationData.messageType + "");
                 resultIntent.PutExtra("scheduleId", notificationData.scheduleId + "");
-                PendingIntent problemes = PendingIntent.GetActivity(context, 0, resultIntent, PendingIntentFlags.OneShot);
+                PendingIntent problemes = PendingIntent.GetActivity(context, 0, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
                 // The Forms context is used when one exists, falling back to the receiver's
                 // context.
                 var build = new Notification.Builder(Xamarin.Forms.Forms.Context ?? context).SetContentTitle(notificationData.title)

@@ -16,7 +16,7 @@ namespace GartaDor.AppMessages.ViewModels.ListViewModels
     /// Row model for one clinic group. It carries the user tuple, the unread count and the clinic,
     /// and opens that clinic's message list.
     /// </summary>
-    public class ListGroupMessagesListViewModel
+    public class ListGroupMessagesListViewModel : System.ComponentModel.INotifyPropertyChanged
     {
         public Tuple<CurrentUser,int> TupCurrentUser { get; set; }
 
