@@ -83,11 +83,12 @@ namespace GartaDor.AppMessages.Views
 
         async Task LoadProcedureAsync(string clinicId)
         {
+            BaseViewModel viewModel = null;
             try
             {
                 // The busy flag and navigation depend on the current tab's view model. If it is
                 // not a BaseViewModel, nothing opens, but the fields are still cleared.
-                var viewModel = CurrentPage.BindingContext as BaseViewModel;
+                viewModel = CurrentPage.BindingContext as BaseViewModel;
                 if (viewModel != null)
                 {
                     viewModel.RunningOperation = true;
@@ -114,7 +115,8 @@ namespace GartaDor.AppMessages.Views
             }
             catch (Exception ex)
             {
-                if (CurrentPage.BindingContext is BaseViewModel viewModel)
+                // The tab that was busy, even if another tab is shown by now.
+                if (viewModel != null)
                     viewModel.RunningOperation = false;
                 Acr.UserDialogs.UserDialogs.Instance.Alert(ex.Message);
             }
@@ -129,9 +131,10 @@ namespace GartaDor.AppMessages.Views
 
         async Task LoadMessageAsync(string clinicId, string messageId)
         {
+            BaseViewModel viewModel = null;
             try
             {
-                var viewModel = CurrentPage.BindingContext as BaseViewModel;
+                viewModel = CurrentPage.BindingContext as BaseViewModel;
                 if (viewModel != null)
                 {
                     viewModel.RunningOperation = true;
@@ -158,7 +161,7 @@ namespace GartaDor.AppMessages.Views
             }
             catch (Exception ex)
             {
-                if (CurrentPage.BindingContext is BaseViewModel viewModel)
+                if (viewModel != null)
                     viewModel.RunningOperation = false;
                 Acr.UserDialogs.UserDialogs.Instance.Alert(ex.Message);
             }
@@ -171,9 +174,10 @@ namespace GartaDor.AppMessages.Views
 
         async Task LoadScheduleListAsync(string clinicId, string messageId, string scheduleId)
         {
+            BaseViewModel viewModel = null;
             try
             {
-                var viewModel = CurrentPage.BindingContext as BaseViewModel;
+                viewModel = CurrentPage.BindingContext as BaseViewModel;
                 if (viewModel != null)
                 {
                     viewModel.RunningOperation = true;
@@ -197,7 +201,7 @@ namespace GartaDor.AppMessages.Views
             }
             catch (Exception ex)
             {
-                if (CurrentPage.BindingContext is BaseViewModel viewModel)
+                if (viewModel != null)
                     viewModel.RunningOperation = false;
                 Acr.UserDialogs.UserDialogs.Instance.Alert(ex.Message);
             }
