@@ -227,8 +227,8 @@ namespace GartaDor.AppMessages.ViewModels
                         // colour, without any escaping.
                         MessageBody = "<div style='color: #004783 !important'>" + response.Response.MessageBody + "</div>";
 
-                        Confirmed = response.Response.Readed ? true : false;
-                        NotConfirmed = response.Response.Readed ? false : true;
+                        Confirmed = response.Response.Readed;
+                        NotConfirmed = !response.Response.Readed;
 
                         // Runs only after MessageBody is set, so the view reads the wrapped HTML.
                         FillWebView?.Invoke();

@@ -291,9 +291,9 @@ namespace GartaDor.AppMessages.ViewModels
                             // false means step 1 (being organised). Otherwise, ConfirmedByClient
                             // null means step 2 (awaiting the user) and true means step 3
                             // (confirmed). They run synchronously.
-                            ScheduleStatusCheckAsync(response);
-                            StatusDescAsync(response);
-                            StatusDetailAsync(response);
+                            SetStatusSteps(response);
+                            SetStatusDesc(response);
+                            SetStatusDetail(response);
                             StatusDate(response);
                         }
                         else
@@ -332,7 +332,7 @@ namespace GartaDor.AppMessages.ViewModels
         /// <summary>
         /// All three steps are reset first so that a reload never leaves a stale checked step.
         /// </summary>
-        private void ScheduleStatusCheckAsync(GetPendingScheduleResponse response)
+        private void SetStatusSteps(GetPendingScheduleResponse response)
         {
             Status1 = "ic_radio_button_unchecked";
             Status2 = "ic_radio_button_unchecked";
@@ -370,7 +370,7 @@ namespace GartaDor.AppMessages.ViewModels
         /// Same order of checks as the step logic. If no branch matches, StatusDesc keeps its
         /// previous value.
         /// </summary>
-        private void StatusDescAsync(GetPendingScheduleResponse response)
+        private void SetStatusDesc(GetPendingScheduleResponse response)
         {
             if(response.Response.ShowConfirmationButton == false)
             {
@@ -390,7 +390,7 @@ namespace GartaDor.AppMessages.ViewModels
             }
         }
 
-        private void StatusDetailAsync(GetPendingScheduleResponse response)
+        private void SetStatusDetail(GetPendingScheduleResponse response)
         {
             // A new FormattedString on each call keeps spans from piling up across reloads.
             FormattedStatus = new FormattedString();
@@ -420,8 +420,8 @@ namespace GartaDor.AppMessages.ViewModels
         {
             // HH:mm is 24-hour, for example 14:05. In the date format, "/" becomes the current
             // culture's date separator. A missing Date gives empty strings for both.
-            ScheduleHour = response.Response.Date.HasValue ? response.Response.Date.GetValueOrDefault().ToString("HH:mm") : string.Empty;
-            ScheduleDate = response.Response.Date.HasValue ? response.Response.Date.GetValueOrDefault().ToString("dd/MM/yyyy") : string.Empty;
+            ScheduleHour = response.Response.Date.HasValue ? response.Response.Date.Value.ToString("HH:mm") : string.Empty;
+            ScheduleDate = response.Response.Date.HasValue ? response.Response.Date.Value.ToString("dd/MM/yyyy") : string.Empty;
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace GartaDor.AppMessages.Views
                 NavigationPage.SetBackButtonTitle(this, "");
 
                 var position = new Position(vm.Lat, vm.Lng);
-                var pin2 = new CustomPin
+                var customPin = new CustomPin
                 {
                     Pin = new Pin
                     {
@@ -43,8 +43,8 @@ namespace GartaDor.AppMessages.Views
                 };
                 // The custom pin list and the map's own Pins are filled with the same Pin object,
                 // keeping the two in step.
-                customMap.CustomPins = new List<CustomPin>{pin2};
-                customMap.Pins.Add(pin2.Pin);
+                customMap.CustomPins = new List<CustomPin>{customPin};
+                customMap.Pins.Add(customPin.Pin);
                 // A span of 0.003 degrees each way is roughly 330 m north to south, close enough
                 // to show the street around the clinic.
                 customMap.MoveToRegion(new MapSpan(position, 0.003, 0.003));

@@ -11,15 +11,15 @@ using GartaDor.AppMessages.ViewModels;
 
 namespace GartaDor.AppMessages.Controls.ViewModels
 {
-	public class NewScheduleControlViewModel : AppMessages.ViewModels.BaseViewModel
+	public class NewScheduleControlViewModel : BaseViewModel
 	{
 		#region Private Properties
 		int _yearSuggested;
 		int _monthSuggested;
 		int _dayOfWeekSuggested;
-		Xamarin.Forms.INavigation _navigation;
-		Service.APIObjects.Clinic _clinic;
-		Service.APIObjects.CurrentUser _currentUser;
+		INavigation _navigation;
+		Clinic _clinic;
+		CurrentUser _currentUser;
 
 		NewScheduleViewModel _newSchedule;
 		#endregion
@@ -176,7 +176,7 @@ namespace GartaDor.AppMessages.Controls.ViewModels
 		#endregion
 
 		#region Constructors
-		public NewScheduleControlViewModel(INavigation navigation, CurrentUser currentUser, Service.APIObjects.Clinic clinic, NewScheduleViewModel newSchedule)
+		public NewScheduleControlViewModel(INavigation navigation, CurrentUser currentUser, Clinic clinic, NewScheduleViewModel newSchedule)
 		{
 			_navigation = navigation;
 			_clinic = clinic;

@@ -106,7 +106,7 @@ namespace GartaDor.AppMessages.Controls.ViewModels
         /// icon from an earlier load. Steps fill in order: no confirmation button means step 1
         /// only, no client answer yet means steps 1 and 2, a confirmed answer means all three.
         /// </summary>
-        private void ScheduleStatusCheckAsync(GetPendingScheduleResponse response)
+        private void SetStatusSteps(GetPendingScheduleResponse response)
         {
             Status1 = "ic_radio_button_unchecked";
             Status2 = "ic_radio_button_unchecked";
@@ -116,8 +116,7 @@ namespace GartaDor.AppMessages.Controls.ViewModels
                 Status1 = "ic_radio_button_checked";
                 return;
             }
-            // A false answer checks nothing further, leaving steps 1 and 2 checked from the step
-            // above.
+            // A false answer leaves all three steps unchecked.
             if (response.Response.ConfirmedByClient == null)
             {
                 Status1 = "ic_radio_button_checked";
@@ -136,7 +135,7 @@ namespace GartaDor.AppMessages.Controls.ViewModels
         /// Uses the same decision order as the icon check so the description matches the checked
         /// steps; a false answer leaves the previous description unchanged.
         /// </summary>
-        private void StatusDescAsync(GetPendingScheduleResponse response)
+        private void SetStatusDesc(GetPendingScheduleResponse response)
         {
             if (!response.Response.ShowConfirmationButton)
             {
@@ -167,8 +166,8 @@ namespace GartaDor.AppMessages.Controls.ViewModels
                     if (response.Response != null)
                     {
                         _pendingSchedule = response.Response;
-                        ScheduleStatusCheckAsync(response);
-                        StatusDescAsync(response);
+                        SetStatusSteps(response);
+                        SetStatusDesc(response);
                     }
                 }
                 else
