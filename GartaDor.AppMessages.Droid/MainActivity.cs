@@ -57,7 +57,7 @@ namespace GartaDor.AppMessages.Droid
             
             
             // The callback accepts a server certificate only when there are no TLS policy errors.
-            ServicePointManager.ServerCertificateValidationCallback += (b, e, l, r) => { return r == SslPolicyErrors.None; };
+            ServicePointManager.ServerCertificateValidationCallback += (sender, certificate, chain, sslPolicyErrors) => { return sslPolicyErrors == SslPolicyErrors.None; };
 
             // Each extra is null when the launch intent does not carry it.
             LoadApplication(new App(
@@ -79,7 +79,7 @@ namespace GartaDor.AppMessages.Droid
             if (!GartaDorAppMessagesApplication.FirebaseConfigured)
             {
                 GartaDorAppMessagesApplication.FirebaseConfigured = true;
-                var app = FirebaseApp.InitializeApp(this, options);
+                FirebaseApp.InitializeApp(this, options);
             }
 
 
@@ -130,7 +130,7 @@ namespace GartaDor.AppMessages.Droid
                     System.Console.Write(((Android.Telephony.TelephonyManager)this.GetSystemService(Android.Content.Context.TelephonyService)).Line1Number);
                 }
                 else {
-                    System.Console.Write("PERM: {0}", (object)"The user denied access!");
+                    System.Console.Write("PERM: {0}", "The user denied access!");
                 }
             }
 

@@ -30,10 +30,7 @@ namespace GartaDor.AppMessages.Droid.Controls
         {
             base.OnElementChanged(e);
 
-            var oldMapView = e.OldElement;
-            var newMapView = e.NewElement;
-
-            if (newMapView != null)
+            if (e.NewElement != null)
             {
                 var formsMap = (CustomMap)e.NewElement;
                 customPins = formsMap.CustomPins;
@@ -56,12 +53,12 @@ namespace GartaDor.AppMessages.Droid.Controls
                     // too.
                     NativeMap.Clear();
 
-                    foreach (CustomPin extendedViewCell in customPins)
+                    foreach (CustomPin customPin in customPins)
                     {
                         MarkerOptions marker = new MarkerOptions();
-                        marker.SetPosition(new LatLng(extendedViewCell.Pin.Position.Latitude, extendedViewCell.Pin.Position.Longitude));
-                        marker.SetTitle(extendedViewCell.Pin.Label);
-                        marker.SetSnippet(extendedViewCell.Pin.Address);
+                        marker.SetPosition(new LatLng(customPin.Pin.Position.Latitude, customPin.Pin.Position.Longitude));
+                        marker.SetTitle(customPin.Pin.Label);
+                        marker.SetSnippet(customPin.Pin.Address);
                         NativeMap.AddMarker(marker);
                     }
                     isDrawn = true;
@@ -114,9 +111,9 @@ namespace GartaDor.AppMessages.Droid.Controls
             }
         }
 
-        CustomPin GetCustomPin(Marker annotation)
+        CustomPin GetCustomPin(Marker marker)
         {
-            var position = new Xamarin.Forms.Maps.Position(annotation.Position.Latitude, annotation.Position.Longitude);
+            var position = new Xamarin.Forms.Maps.Position(marker.Position.Latitude, marker.Position.Longitude);
             foreach (CustomPin pin in customPins)
             {
                 // Pins are matched by exact position, so when pins share a position the first one

@@ -62,7 +62,7 @@ namespace GartaDor.AppMessages.Droid.Controls
                 for (int index = 0; index < pages.Children.Count; index++)
                 {
                     ActionBar.Tab tab = activity.ActionBar.GetTabAt(index);
-                    Xamarin.Forms.Page tabItem = pages.Children[index] as Xamarin.Forms.Page;
+                    Xamarin.Forms.Page tabItem = pages.Children[index];
                     if (tab != null && tabItem != null && tabItem.Icon != null)
                     {
                         Android.Views.View tabView = activity.LayoutInflater.Inflate(Resource.Layout.customTab, null);

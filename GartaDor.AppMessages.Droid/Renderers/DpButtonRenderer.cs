@@ -34,8 +34,7 @@ namespace GartaDor.AppMessages.Droid.Renderers
             SetFontSizeAgain();
         }
 
-        protected override void
-                                  OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
             // Only font changes re-apply the size.

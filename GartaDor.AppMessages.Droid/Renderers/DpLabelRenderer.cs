@@ -16,11 +16,11 @@ namespace GartaDor.AppMessages.Droid.Renderers
     {
         protected void SetFontSizeAgain()
         {
-            TextView aux = Control;
+            TextView textView = Control;
             var view = Element;
-            if (aux != null && view != null)
+            if (textView != null && view != null)
             {
-                aux.SetTextSize(Android.Util.ComplexUnitType.Dip, view.Font.ToScaledPixel());
+                textView.SetTextSize(Android.Util.ComplexUnitType.Dip, view.Font.ToScaledPixel());
             }
 
         }
@@ -32,8 +32,7 @@ namespace GartaDor.AppMessages.Droid.Renderers
             SetFontSizeAgain();
         }
 
-        protected override void
-                                  OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
             // Re-applied after every property change, not only font changes.

@@ -76,44 +76,44 @@ namespace GartaDor.AppMessages.Droid.Services
                 resultIntent.PutExtra("messageId", notificationData.messageId + "");
                 resultIntent.PutExtra("messageType", notificationData.messageType + "");
                 resultIntent.PutExtra("scheduleId", notificationData.scheduleId + "");
-                PendingIntent problemes = PendingIntent.GetActivity(context, 0, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
+                PendingIntent pendingIntent = PendingIntent.GetActivity(context, 0, resultIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
                 // The Forms context is used when one exists, falling back to the receiver's
                 // context.
-                var build = new Notification.Builder(Xamarin.Forms.Forms.Context ?? context).SetContentTitle(notificationData.title)
+                var builder = new Notification.Builder(Xamarin.Forms.Forms.Context ?? context).SetContentTitle(notificationData.title)
                    .SetContentText(notificationData.message)
                    .SetAutoCancel(true)
 					.SetPriority(1)
 					.SetVibrate(new long[5] { 1000, 1000, 1000, 1000, 1000 })
-       .SetContentIntent(problemes);
+       .SetContentIntent(pendingIntent);
                 // The small icon depends on messageType. Types 5 and -10 share an icon, and any
                 // other value gets the default one.
                 switch (notificationData.messageType) {
                     case 1:
-                        build.SetSmallIcon(Resource.Drawable.igosnotification);
+                        builder.SetSmallIcon(Resource.Drawable.igosnotification);
                         break;
                     case 2:
-                        build.SetSmallIcon(Resource.Drawable.synxisnotification);
+                        builder.SetSmallIcon(Resource.Drawable.synxisnotification);
                         break;
                     case 3:
-                        build.SetSmallIcon(Resource.Drawable.ocupanotification);
+                        builder.SetSmallIcon(Resource.Drawable.ocupanotification);
                         break;
                     case 4:
-                        build.SetSmallIcon(Resource.Drawable.multihilnotification);
+                        builder.SetSmallIcon(Resource.Drawable.multihilnotification);
                         break;
                     case 5:
-                        build.SetSmallIcon(Resource.Drawable.avaliacaonotification);
+                        builder.SetSmallIcon(Resource.Drawable.avaliacaonotification);
                         break;
                     case -10:
-                        build.SetSmallIcon(Resource.Drawable.avaliacaonotification);
+                        builder.SetSmallIcon(Resource.Drawable.avaliacaonotification);
                         break;
                     default:
-                        build.SetSmallIcon(Resource.Drawable.daeleditornotification);
+                        builder.SetSmallIcon(Resource.Drawable.daeleditornotification);
                         break;
                 }
                 NotificationManager notificationManager = (NotificationManager)( Xamarin.Forms.Forms.Context ?? context).GetSystemService(Context.NotificationService);
                 // With the fixed id 0, each notification replaces the previous one instead of
                 // stacking.
-                notificationManager.Notify(0, build.Build());
+                notificationManager.Notify(0, builder.Build());
             }
         }
     }
