@@ -52,7 +52,7 @@ namespace GartaDor.AppMessages.Droid.Controls
 
         private void SetTabIcons()
         {
-            var pages = this.Element as TabbedPage;
+            var pages = Element;
             children = pages.Children.Count;
             Activity activity = Context as Activity;
             // Nothing is done until the action bar has tabs.

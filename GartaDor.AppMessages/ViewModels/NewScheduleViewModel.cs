@@ -138,8 +138,8 @@ namespace GartaDor.AppMessages.ViewModels
             {
                 // ActualUser and Clinic must be non-null here, or the general catch shows the
                 // resulting error.
-                BoolResponse bs = await APIHelper.GetHasPendingSchedule(ActualUser, Clinic.Id, ActualUser.PhoneNumber);
-                if (bs.Error == null)
+                BoolResponse response = await APIHelper.GetHasPendingSchedule(ActualUser, Clinic.Id, ActualUser.PhoneNumber);
+                if (response.Error == null)
                 {
                     
                     // Clinic.Logo must be an absolute URI. Otherwise the Uri constructor throws,
@@ -152,7 +152,7 @@ namespace GartaDor.AppMessages.ViewModels
 
                     // The flags are always set as opposites so each view element can bind to one.
                     // Both stay false until a check succeeds.
-                    if (bs.Response.Validation == true)
+                    if (response.Response.Validation == true)
                     {
                         HasPending = true;
                         HasNotPending = false;
@@ -167,7 +167,7 @@ namespace GartaDor.AppMessages.ViewModels
                         FillContent();
                 }
                 else
-                    UserDialogs.Instance.Alert(bs.Error.Message);
+                    UserDialogs.Instance.Alert(response.Error.Message);
             }
             catch (WebException)
             {
